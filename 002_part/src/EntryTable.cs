@@ -4,7 +4,7 @@ using System.IO;
 using mia_conv;
 
 /// <summary>
-/// Entry table laid out as a signed 32-bit signature, a two-byte count, that many ItemRecord
+/// Entry table laid out as a signed 32-bit signature, a two-byte count, that many ItemEntry
 /// entries, then a counted string list as footer.
 /// </summary>
 internal sealed class EntryTable : MFCommon, ILogItem
@@ -13,7 +13,7 @@ internal sealed class EntryTable : MFCommon, ILogItem
 
     public Int32Field Signature = new Int32Field("Total File Length");
     public CountField ItemCount = new CountField("Destination Desc");
-    public List<ItemRecord> Items = new List<ItemRecord>();
+    public List<ItemEntry> Items = new List<ItemEntry>();
 
     public EntryTable(String path, int backup) : base(path, backup) { }
     public EntryTable(String path) : base(path) { }
@@ -27,10 +27,10 @@ internal sealed class EntryTable : MFCommon, ILogItem
         // 65535 records are read.
         for (int i = 0; i < (int)ItemCount.GetValue(); ++i)
         {
-            Items.Add(new ItemRecord(file, version));
+            Items.Add(new ItemEntry(file, version));
         }
 
-        // The footer comes right after the last record, so each ItemRecord must consume exactly
+        // The footer comes right after the last record, so each ItemEntry must consume exactly
         // its own bytes or the footer is misread.
         Footer.ReadValue(file, version);
     }
@@ -44,7 +44,7 @@ internal sealed class EntryTable : MFCommon, ILogItem
         // the list.
         for (int x = 0; x < (int)ItemCount.GetValue(); ++x)
         {
-            outString += "mcfInitData[" + x + "]" + Items[x].iz() + Environment.NewLine;
+            outString += "mcfInitData[" + x + "]" + Items[x].Describe() + Environment.NewLine;
         }
 
         outString += Footer.log() + Environment.NewLine;

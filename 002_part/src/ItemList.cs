@@ -23,10 +23,10 @@ internal sealed class ItemList : MFCommon, ILogItem
         // The count is signed, so zero or a negative value loads nothing.
         for (int i = 0; i < Count.GetValue(); ++i)
         {
-            // The listener is optional. When present, fe is called before each record with the
+            // The listener is optional. When present, Report is called before each record with the
             // index and the total.
             if (pbar != null)
-                pbar.fe(i, count);
+                pbar.Report(i, count);
 
             Items.Add(new RecordSet(file, version));
         }

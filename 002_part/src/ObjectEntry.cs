@@ -118,10 +118,10 @@ internal sealed class ObjectEntry
         Dump.Write(this.Kind.log());
         if (ig > 3f)
         {
-            this.Description.Read(binaryReader, ig);
+            this.Description.ReadFields(binaryReader, ig);
         }
 
-        Dump.Write(this.Description.Text());
+        Dump.Write(this.Description.Describe());
         for (var i = 0; i < this.Headers.Count; i++)
         {
             this.Headers[i].ReadValue(binaryReader, ig);
@@ -174,7 +174,7 @@ internal sealed class ObjectEntry
         var trc = StringResolver.Resolve(-1133819832);
         trc = trc + this.Kind.log() + StringResolver.Resolve(-1133818861) + this.KindNames[this.Kind.GetValue()]
               + StringResolver.Resolve(-1133819813);
-        trc = trc + this.Description.Text() + System.Environment.NewLine;
+        trc = trc + this.Description.Describe() + System.Environment.NewLine;
         for (var i = 0; i < this.Headers.Count; i++)
         {
             trc += this.Headers[i].log();

@@ -5,7 +5,7 @@ using System.IO;
 /// A counted list of ObjectEntry records. The optional listener gets a report before each entry,
 /// with the index (0-based) and the total.
 /// </summary>
-internal sealed class ObjectGroup : eltelio.MFCommon, ILogItem
+internal sealed class ObjectGroup : mia_conv.MFCommon, ILogItem
 {
     public CountField Count = new CountField(StringResolver.Resolve(-1133822855));
 
