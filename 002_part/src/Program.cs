@@ -275,7 +275,7 @@ internal static class Program
     }
 
     /// <summary>
-    /// Reads the user and password from parts 4 and 5, not 2 and 3, so the string needs 6 parts.
+    /// Reads the user and password from parts 2 and 3, so the string needs 4 parts.
     /// </summary>
     private static int RunConvert(string[] argv)
     {
@@ -284,8 +284,8 @@ internal static class Program
         li_ins_prod = connection_string.Split(';');
         var mysql_host = li_ins_prod[0];
         var mysql_db = li_ins_prod[1];
-        var mysql_user = li_ins_prod[4];
-        var mysql_pass = li_ins_prod[5];
+        var mysql_user = li_ins_prod[2];
+        var mysql_pass = li_ins_prod[3];
         try
         {
             Converter.convertData(mysql_user, mysql_pass, mysql_db, mysql_host);
@@ -325,9 +325,8 @@ internal static class Program
         }
         finally
         {
-            // Exits with code 0 even after a fatal error, and also exits when showing the dialog
-            // throws.
-            Environment.Exit(0);
+            // Exits with code 1 after a fatal error, also when showing the dialog throws.
+            Environment.Exit(1);
         }
     }
 
@@ -341,7 +340,7 @@ internal static class Program
         }
         finally
         {
-            Environment.Exit(0);
+            Environment.Exit(1);
         }
     }
 }
