@@ -276,8 +276,12 @@ namespace updater
 
         private void ExecutorExecutorError(String name, Exception ex)
         {
-            // This handler does not marshal to the UI thread, unlike the progress and completion
-            // handlers.
+            if (InvokeRequired)
+            {
+                Invoke(new ErrorHandler(ExecutorExecutorError), new object[] { name, ex });
+                return;
+            }
+
             MessageBox.Show(String.Format("Following error ocurred when executing statement on {0}: {1}", name, ex.Message));
         }
         
@@ -295,8 +299,6 @@ namespace updater
 
             //Update is done
             progressBar.Hide();
-            // Re-enabled regardless of whether EnableControls found anything left to update.
-            btnUpdate.Enabled = true;
             btnClose.Enabled = true;
         }
 

@@ -1,0 +1,1 @@
+CREATE INDEX objects_kind ON objects (o_kind);
