@@ -52,11 +52,13 @@ public class ModeTests
     }
 
     [Fact]
-    public void MissingDataFileExitsWithTwo()
+    public void ArgumentErrorsShowADialogAndExit()
     {
         using (var db = new TestDb())
         {
             Assert.Equal(2, db.Run(true, db.File("missing.dat"), db.Target(), "objects;a.dat"));
+            // Too short a connection text fails inside convert and reaches the fatal-error dialog.
+            Assert.Equal(1, db.Run(true, Convert, TestDb.Host + ";" + db.Name, "x"));
         }
     }
 }
