@@ -35,7 +35,7 @@ internal sealed class TestDb : IDisposable
 
     public string ConnectionString
     {
-        get { return new MySqlConnectionStringBuilder { Server = Host, Port = uint.Parse(Port), UserID = User, Password = Pass, Database = Name }.ConnectionString; }
+        get { return Converter.ConnectionText(Host, User, Pass, Name, Port); }
     }
 
     public string File(string name)
@@ -94,7 +94,7 @@ internal sealed class TestDb : IDisposable
 
     public void Dispose()
     {
-        using (var connection = new MySqlConnection(new MySqlConnectionStringBuilder { Server = Host, Port = uint.Parse(Port), UserID = User, Password = Pass }.ConnectionString))
+        using (var connection = new MySqlConnection(Converter.ConnectionText(Host, User, Pass, string.Empty, Port)))
         {
             connection.Open();
             new MySqlCommand("DROP DATABASE IF EXISTS `" + Name + "`", connection).ExecuteNonQuery();

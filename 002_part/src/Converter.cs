@@ -30,7 +30,7 @@ internal sealed class Converter
         return Path.Combine(Path.GetTempPath(), string.Join("_", "mia_conv", host, port, db, endpoint) + ".tmp");
     }
 
-    private static string ConnectionText(string host, string user, string pass, string db, string port)
+    internal static string ConnectionText(string host, string user, string pass, string db, string port)
     {
         var builder = new MySqlConnectionStringBuilder { Server = host, UserID = user, Password = pass, Database = db };
         if (!string.IsNullOrEmpty(port))

@@ -11,8 +11,7 @@ internal static class RecordSynchronizer
 
     public static void RunSyncWithConnection(string host, string user, string pass, string db)
     {
-        var builder = new MySqlConnectionStringBuilder { Server = host, UserID = user, Password = pass, Database = db };
-        using (var connection = new MySqlConnection(builder.ConnectionString))
+        using (var connection = new MySqlConnection(Converter.ConnectionText(host, user, pass, db, null)))
         {
             connection.Open();
             var entries = new EntryCollection();
