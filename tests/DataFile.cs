@@ -26,7 +26,7 @@ internal static class DataFile
 
             Text(w, "hdr-title");
             Text(w, "hdr-sub");
-            for (var i = 1; i <= (version > 3.9 ? 12 : 9); i++)
+            for (var i = 1; i <= (version > 3.9f ? 12 : 9); i++)
             {
                 w.Write((ushort)1);
                 Text(w, "blk-" + i);

@@ -39,6 +39,12 @@ public class ReaderTests
             Assert.DoesNotContain("sec-footer", text);
             // The chunk's checksum is the file's last byte.
             Assert.Contains("-1133818475=0x5C", objects.Objects[2].ObjectText());
+
+            // A file at exactly 3.9 still ends its header after the ninth list.
+            text = converter.readDataFile(DataFile.Write(db.File("v39.dat"), 3.9f, 30), out objects);
+            Assert.Contains("blk-9", text);
+            Assert.DoesNotContain("blk-10", text);
+            Assert.Contains("-1133818475=0x5C", objects.Objects[2].ObjectText());
         }
     }
 }

@@ -62,7 +62,7 @@ internal sealed class FileHeader : MFCommon, ILogItem
 
         // Older files end after Block9. Reading these three lists on such a file would consume
         // bytes that belong to whatever follows.
-        if(version > 3.9)
+        if(version > 3.9f)
         {
             Block10.ReadValue(file, version);
             Block11.ReadValue(file, version);
