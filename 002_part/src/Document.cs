@@ -235,7 +235,7 @@ internal sealed class Document : MFCommon, ILogItem
             Padding.ReadValue(file, version);
             Dump.iv(Padding.log());
             Reserved = file.ReadBytes(99);
-            Dump.iv(Reserved.ToString());
+            Dump.iv(BitConverter.ToString(Reserved));
         }
 
         if(version > 5.1)

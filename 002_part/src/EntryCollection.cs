@@ -13,7 +13,7 @@ internal sealed class EntryCollection : List<ScheduleEntry>
 
     /// <summary>
     /// Uses the caller's command object and overwrites its CommandText. The reader is closed before
-    /// returning, so the connection can be reused. An exception during reading skips the Close.
+    /// returning, also after an exception during reading, so the connection can be reused.
     /// </summary>
     internal void LoadEntries(MySqlCommand oCmd)
     {
@@ -21,20 +21,25 @@ internal sealed class EntryCollection : List<ScheduleEntry>
         oCmd.CommandText = string.Format(
             StringResolver.Resolve(-1133818936));
         var oMySqlDataReader = oCmd.ExecuteReader();
-        while (oMySqlDataReader.Read())
+        try
         {
-            this.Add(
-                new ScheduleEntry(
-                    oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820924)),
-                    oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820913)),
-                    oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820899)),
-                    oMySqlDataReader.GetDateTime(StringResolver.Resolve(-1133820691)),
-                    oMySqlDataReader.GetDateTime(StringResolver.Resolve(-1133820686)),
-                    oMySqlDataReader.GetString(StringResolver.Resolve(-1133820733)),
-                    oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820719))));
+            while (oMySqlDataReader.Read())
+            {
+                this.Add(
+                    new ScheduleEntry(
+                        oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820924)),
+                        oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820913)),
+                        oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820899)),
+                        oMySqlDataReader.GetDateTime(StringResolver.Resolve(-1133820691)),
+                        oMySqlDataReader.GetDateTime(StringResolver.Resolve(-1133820686)),
+                        oMySqlDataReader.GetString(StringResolver.Resolve(-1133820733)),
+                        oMySqlDataReader.GetInt32(StringResolver.Resolve(-1133820719))));
+            }
         }
-
-        oMySqlDataReader.Close();
+        finally
+        {
+            oMySqlDataReader.Close();
+        }
 
         var str = StringResolver.Resolve(-1133820766);
         object[] i = { this.Count };
