@@ -64,8 +64,8 @@ namespace updater
             {
                 // Probes for the resource name "mirror.db_v1"; if it is absent the scripts are
                 // looked up under a "Resources." prefix instead. The reader is only created to
-                // trigger the exception, so nothing is read from it.
-                new StreamReader(GetType().Assembly.GetManifestResourceStream("mirror.db_v1")); //throws if the resource is not contained
+                // trigger the exception, so nothing is read from it before it is closed.
+                new StreamReader(GetType().Assembly.GetManifestResourceStream("mirror.db_v1")).Close(); //throws if the resource is not contained
             }
             catch (Exception)
             {
