@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Data;
-using System.IO;
-using System.Windows.Forms;
+
 /// <summary>
 /// A header, an item count, then exactly that many items, read from one stream in that order.
 /// </summary>
@@ -39,19 +35,16 @@ internal sealed class RecordSet : mia_conv.MFCommon, ILogItem
         // ReadValue ensures.
         for (int index = 0; index < (int)ItemCount.GetValue(); index++)
         {
-            string previous = text;
-            string[] parts = new string[6];
-            parts[0] = previous;
-            parts[1] = StringResolver.Resolve(-1133818722);
-            parts[2] = index.ToString();
-            parts[3] = StringResolver.Resolve(-1133829748);
-            parts[4] = Items[index].GetText();
-            parts[5] = StringResolver.Resolve(-1133826623);
-            text = string.Concat(parts);
+            text += StringResolver.Resolve(-1133818722) + index + StringResolver.Resolve(-1133829748) + Items[index].GetText()
+                    + StringResolver.Resolve(-1133826623);
         }
         return text;
     }
 }
+
+/// <summary>
+/// The five one-byte codes that describe an object; the first four are shown with their labels.
+/// </summary>
 internal sealed class DescriptionField
 {
     public IntegerField Type = new IntegerField(StringResolver.Resolve(-1133822845));
@@ -83,14 +76,8 @@ internal sealed class DescriptionField
     }
     public string Describe()
     {
-        string[] parts = new string[6];
-        parts[0] = StringResolver.Resolve(-1133818531);
-        parts[1] = FormatDescriptor(Type);
-        parts[2] = FormatDescriptor(Category);
-        parts[3] = FormatDescriptor(Priority);
-        parts[4] = FormatDescriptor(Severity);
         // Note is shown as its raw value, without a label lookup.
-        parts[5] = Note.log();
-        return string.Concat(parts);
+        return StringResolver.Resolve(-1133818531) + FormatDescriptor(Type) + FormatDescriptor(Category)
+               + FormatDescriptor(Priority) + FormatDescriptor(Severity) + Note.log();
     }
 }
