@@ -25,9 +25,9 @@ internal sealed class ChunkSection
 
     public TailRecord Tail; // if mask == 0
 
-    public ChunkSection(BinaryReader binaryReader, float ig)
+    public ChunkSection(BinaryReader binaryReader, float version)
     {
-        this.ReadChunk(binaryReader, ig);
+        this.ReadChunk(binaryReader, version);
     }
 
     /// <summary>

@@ -74,13 +74,13 @@ internal sealed class ObjectEntry
 
     public List<ILogItem> Headers = new List<ILogItem>();
 
-    public ObjectEntry(BinaryReader binaryReader, float ig, NameTable dtOutlet, NameTable dtDoc)
+    public ObjectEntry(BinaryReader binaryReader, float version, NameTable dtOutlet, NameTable dtDoc)
     {
         this.outlet = dtOutlet;
         this.doc = dtDoc;
         // Id and Height exist only when the version is above 3. Building Headers conditionally
         // keeps ReadObject a plain loop over the stream layout.
-        if (ig > 3f)
+        if (version > 3f)
         {
             this.Headers.Add(this.Id);
         }
@@ -91,7 +91,7 @@ internal sealed class ObjectEntry
         this.Headers.Add(this.Link);
         this.Headers.Add(this.Size);
         this.Headers.Add(this.Width);
-        if (ig > 3f)
+        if (version > 3f)
         {
             this.Headers.Add(this.Height);
         }
@@ -107,24 +107,24 @@ internal sealed class ObjectEntry
         this.Headers.Add(this.Range);
         this.Headers.Add(this.Tag);
 
-        this.ReadObject(binaryReader, ig);
+        this.ReadObject(binaryReader, version);
     }
 
-    public void ReadObject(BinaryReader binaryReader, float ig)
+    public void ReadObject(BinaryReader binaryReader, float version)
     {
         // Description is present only above version 3. For older streams it is still written to
         // the dump without having been read.
-        this.Kind.ReadValue(binaryReader, ig);
+        this.Kind.ReadValue(binaryReader, version);
         Dump.Write(this.Kind.log());
-        if (ig > 3f)
+        if (version > 3f)
         {
-            this.Description.ReadFields(binaryReader, ig);
+            this.Description.ReadFields(binaryReader, version);
         }
 
         Dump.Write(this.Description.Describe());
         for (var i = 0; i < this.Headers.Count; i++)
         {
-            this.Headers[i].ReadValue(binaryReader, ig);
+            this.Headers[i].ReadValue(binaryReader, version);
             Dump.Write(this.Headers[i].log());
         }
 
@@ -141,7 +141,7 @@ internal sealed class ObjectEntry
                 + StringResolver.Resolve(-1133819805) + this.Keys[j].ToString());
         }
 
-        this.Data.ReadValue(binaryReader, ig);
+        this.Data.ReadValue(binaryReader, version);
         Dump.Write(this.Data.log());
 
         this.IndexCount = binaryReader.ReadUInt16();
@@ -156,13 +156,13 @@ internal sealed class ObjectEntry
         {
             this.Primary = new ValueField(StringResolver.Resolve(-1133819788));
             this.Secondary = new IntegerField(StringResolver.Resolve(-1133819781));
-            this.Primary.ReadValue(binaryReader, ig);
-            this.Secondary.ReadValue(binaryReader, ig);
+            this.Primary.ReadValue(binaryReader, version);
+            this.Secondary.ReadValue(binaryReader, version);
         }
 
         if (this.Kind.GetValue() == 2ul)
         {
-            this.Nested = new SectionGroup(binaryReader, ig, this.outlet, this.doc);
+            this.Nested = new SectionGroup(binaryReader, version, this.outlet, this.doc);
         }
     }
 

@@ -37,9 +37,9 @@ internal sealed class ObjectGroup : mia_conv.MFCommon, ILogItem
     /// Entries are read back to back. Since each one consumes a variable length, they cannot be
     /// skipped or read out of order.
     /// </summary>
-    public void ReadValue(BinaryReader binaryReader, float ig)
+    public void ReadValue(BinaryReader binaryReader, float version)
     {
-        this.Count.ReadValue(binaryReader, ig);
+        this.Count.ReadValue(binaryReader, version);
         var numStender = (int)this.Count.GetValue();
         for (var i = 0; i < (int)this.Count.GetValue(); i++)
         {
@@ -48,7 +48,7 @@ internal sealed class ObjectGroup : mia_conv.MFCommon, ILogItem
                 this.progress.Report(i, numStender);
             }
 
-            this.Objects.Add(new ObjectEntry(binaryReader, ig, this.outlet, this.doc));
+            this.Objects.Add(new ObjectEntry(binaryReader, version, this.outlet, this.doc));
         }
     }
 

@@ -4,7 +4,7 @@ using System.IO;
 
 /// <summary>
 /// A section that is read inline, either nested inside an object entry of kind 2 or on its own.
-/// Which fields are present depends on the format version passed as ig.
+/// Which fields are present depends on the format version.
 /// </summary>
 internal sealed class SectionGroup
 {
@@ -28,22 +28,22 @@ internal sealed class SectionGroup
 
     public List<ChunkSection> Chunks = new List<ChunkSection>();
 
-    public TailRecord Footer = new TailRecord(StringResolver.Resolve(-1133818215)); // if ig > 5.1
+    public TailRecord Footer = new TailRecord(StringResolver.Resolve(-1133818215)); // if version > 5.1
 
-    public IntegerField Version = new IntegerField(StringResolver.Resolve(-1133824137)); // if ig > 5.1
+    public IntegerField Version = new IntegerField(StringResolver.Resolve(-1133824137)); // if version > 5.1
 
-    public IntegerField Revision = new IntegerField(StringResolver.Resolve(-1133818002)); // if ig > 5.1
+    public IntegerField Revision = new IntegerField(StringResolver.Resolve(-1133818002)); // if version > 5.1
 
     private NameTable outlet;
 
     private NameTable doc;
 
-    public SectionGroup(BinaryReader binaryReader, float ig, NameTable dtOutlet, NameTable dtDoc)
+    public SectionGroup(BinaryReader binaryReader, float version, NameTable dtOutlet, NameTable dtDoc)
     {
         this.outlet = dtOutlet;
         this.doc = dtDoc;
         this.Groups = new ObjectGroup(StringResolver.Resolve(-1133833386), this.outlet, this.doc, null);
-        this.ReadSection(binaryReader, ig);
+        this.ReadSection(binaryReader, version);
     }
 
     /// <summary>
@@ -51,58 +51,58 @@ internal sealed class SectionGroup
     /// Level keep their initial values when the version gates skip them, but they are logged either
     /// way.
     /// </summary>
-    public void ReadSection(BinaryReader mm, float ig)
+    public void ReadSection(BinaryReader binaryReader, float version)
     {
-        this.Title.ReadValue(mm, ig);
-        Dump.WriteAt(this.Title.log(), mm);
-        this.Subtitle.ReadValue(mm, ig);
-        Dump.WriteAt(this.Subtitle.log(), mm);
-        this.Minimum.ReadValue(mm, ig);
-        Dump.WriteAt(this.Minimum.log(), mm);
-        this.Maximum.ReadValue(mm, ig);
-        Dump.WriteAt(this.Maximum.log(), mm);
-        this.Unit.ReadValue(mm, ig);
-        Dump.WriteAt(this.Unit.log(), mm);
+        this.Title.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Title.log(), binaryReader);
+        this.Subtitle.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Subtitle.log(), binaryReader);
+        this.Minimum.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Minimum.log(), binaryReader);
+        this.Maximum.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Maximum.log(), binaryReader);
+        this.Unit.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Unit.log(), binaryReader);
 
         // Only versions above 3.1 store Extra. In older streams the next bytes belong to
         // Subtitle's successors, so reading here would misalign the stream.
-        if (ig > 3.1)
+        if (version > 3.1)
         {
-            this.Extra.ReadValue(mm, ig);
+            this.Extra.ReadValue(binaryReader, version);
         }
 
-        Dump.WriteAt(this.Extra.log(), mm);
+        Dump.WriteAt(this.Extra.log(), binaryReader);
 
         // Only versions above 5.1 store Level.
-        if (ig > 5.1)
+        if (version > 5.1)
         {
-            this.Level.ReadValue(mm, ig);
+            this.Level.ReadValue(binaryReader, version);
         }
 
-        Dump.WriteAt(this.Level.log(), mm);
+        Dump.WriteAt(this.Level.log(), binaryReader);
         // Nested objects come before the chunk count. Each object may itself contain a section, so
         // this recursion consumes a variable number of bytes.
-        this.Groups.ReadValue(mm, ig);
-        Dump.WriteAt(this.Groups.log(), mm);
-        this.ChunkCount.ReadValue(mm, ig);
-        Dump.WriteAt(this.ChunkCount.log(), mm);
+        this.Groups.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.Groups.log(), binaryReader);
+        this.ChunkCount.ReadValue(binaryReader, version);
+        Dump.WriteAt(this.ChunkCount.log(), binaryReader);
 
         for (var i = 0; i < (int)this.ChunkCount.GetValue(); i++)
         {
-            this.Chunks.Add(new ChunkSection(mm, ig));
-            Dump.WriteAt(this.Chunks[i].ChunkText(), mm);
+            this.Chunks.Add(new ChunkSection(binaryReader, version));
+            Dump.WriteAt(this.Chunks[i].ChunkText(), binaryReader);
         }
 
         // The footer triple exists only above 5.1. For older versions these fields stay unread but
         // SectionText still prints them.
-        if (ig > 5.1)
+        if (version > 5.1)
         {
-            this.Footer.ReadValue(mm, ig);
-            Dump.WriteAt(this.Footer.log(), mm);
-            this.Version.ReadValue(mm, ig);
-            Dump.WriteAt(this.Version.log(), mm);
-            this.Revision.ReadValue(mm, ig);
-            Dump.WriteAt(this.Revision.log(), mm);
+            this.Footer.ReadValue(binaryReader, version);
+            Dump.WriteAt(this.Footer.log(), binaryReader);
+            this.Version.ReadValue(binaryReader, version);
+            Dump.WriteAt(this.Version.log(), binaryReader);
+            this.Revision.ReadValue(binaryReader, version);
+            Dump.WriteAt(this.Revision.log(), binaryReader);
         }
     }
 
