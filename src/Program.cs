@@ -109,21 +109,21 @@ internal static class Program
             }
 
             var connection_string = argv[1];
-            string[] li_ins_prod;
+            string[] connectionParts;
             try
             {
                 // The connection data must have at least 4 parts (host;db;user;pass). If more than
                 // 4 are given, exactly 6 are needed, because index 5 is read. Fewer parts throw
                 // and give exit code 1.
-                li_ins_prod = connection_string.Split(';');
-                mysql_host = li_ins_prod[0];
-                mysql_db = li_ins_prod[1];
-                mysql_user = li_ins_prod[2];
-                mysql_pass = li_ins_prod[3];
-                if (li_ins_prod.Length > 4)
+                connectionParts = connection_string.Split(';');
+                mysql_host = connectionParts[0];
+                mysql_db = connectionParts[1];
+                mysql_user = connectionParts[2];
+                mysql_pass = connectionParts[3];
+                if (connectionParts.Length > 4)
                 {
-                    mysql_port = li_ins_prod[4];
-                    endpoint_port = li_ins_prod[5];
+                    mysql_port = connectionParts[4];
+                    endpoint_port = connectionParts[5];
                 }
             }
             catch (Exception x)
@@ -139,15 +139,15 @@ internal static class Program
             selectedTable = argv[2];
             // The table list holds pairs, so it needs an even count of at least 2. For example
             // "a;b" passes, "a" gives code 4 and "a;b;c" gives code 5.
-            var li_ins_var = selectedTable.Split(';');
-            if (li_ins_var.Length < 2)
+            var tablePairs = selectedTable.Split(';');
+            if (tablePairs.Length < 2)
             {
                 MessageBox.Show(StringResolver.Resolve(-1133819309) + UsageText());
                 Environment.ExitCode = 4;
                 return;
             }
 
-            if (li_ins_var.Length % 2 != 0)
+            if (tablePairs.Length % 2 != 0)
             {
                 MessageBox.Show(StringResolver.Resolve(-1133819339) + UsageText());
                 Environment.ExitCode = 5;
@@ -192,12 +192,11 @@ internal static class Program
     private static int RunSync(string[] argv)
     {
         var connection_string = argv[1];
-        string[] li_ins_prod;
-        li_ins_prod = connection_string.Split(';');
-        var mysql_host = li_ins_prod[0];
-        var mysql_db = li_ins_prod[1];
-        var mysql_user = li_ins_prod[2];
-        var mysql_pass = li_ins_prod[3];
+        var connectionParts = connection_string.Split(';');
+        var mysql_host = connectionParts[0];
+        var mysql_db = connectionParts[1];
+        var mysql_user = connectionParts[2];
+        var mysql_pass = connectionParts[3];
 
         try
         {
@@ -220,21 +219,20 @@ internal static class Program
     private static int RunImport(string[] argv)
     {
         var connection_string = argv[1];
-        var li_ins_prod = connection_string.Split(';');
-        var mysql_host = li_ins_prod[0];
-        var mysql_db = li_ins_prod[1];
-        var mysql_user = li_ins_prod[2];
-        var mysql_pass = li_ins_prod[3];
-        var mysql_port = li_ins_prod[4];
-        var endpoint_port = li_ins_prod[5];
-        var connstr = argv[2];
-        var li_ins_var = connstr.Split(';');
-        if (li_ins_var.Length < 2)
+        var connectionParts = connection_string.Split(';');
+        var mysql_host = connectionParts[0];
+        var mysql_db = connectionParts[1];
+        var mysql_user = connectionParts[2];
+        var mysql_pass = connectionParts[3];
+        var mysql_port = connectionParts[4];
+        var endpoint_port = connectionParts[5];
+        var tablePairs = argv[2].Split(';');
+        if (tablePairs.Length < 2)
         {
             return 4;
         }
 
-        if (li_ins_var.Length % 2 != 0)
+        if (tablePairs.Length % 2 != 0)
         {
             return 5;
         }
@@ -263,7 +261,7 @@ internal static class Program
             }
 
             // Files are loaded only after the SQL load returned 0.
-            converter.loadDataFromFiles(li_ins_var);
+            converter.loadDataFromFiles(tablePairs);
         }
         catch (Exception ex)
         {
@@ -280,12 +278,11 @@ internal static class Program
     private static int RunConvert(string[] argv)
     {
         var connection_string = argv[1];
-        string[] li_ins_prod;
-        li_ins_prod = connection_string.Split(';');
-        var mysql_host = li_ins_prod[0];
-        var mysql_db = li_ins_prod[1];
-        var mysql_user = li_ins_prod[2];
-        var mysql_pass = li_ins_prod[3];
+        var connectionParts = connection_string.Split(';');
+        var mysql_host = connectionParts[0];
+        var mysql_db = connectionParts[1];
+        var mysql_user = connectionParts[2];
+        var mysql_pass = connectionParts[3];
         try
         {
             Converter.convertData(mysql_user, mysql_pass, mysql_db, mysql_host);
@@ -303,25 +300,25 @@ internal static class Program
     /// Logs the exception first, so the full error is recorded even if showing the message box
     /// fails.
     /// </summary>
-    private static void ShowFatal(Exception oEx)
+    private static void ShowFatal(Exception ex)
     {
-        log.Fatal(oEx);
-        var trc = StringResolver.Resolve(-1133819161) + oEx.Message;
-        if (oEx.Source == StringResolver.Resolve(-1133819258))
+        log.Fatal(ex);
+        var message = StringResolver.Resolve(-1133819161) + ex.Message;
+        if (ex.Source == StringResolver.Resolve(-1133819258))
         {
-            trc = StringResolver.Resolve(-1133819241);
+            message = StringResolver.Resolve(-1133819241);
         }
 
-        MessageBox.Show(trc, StringResolver.Resolve(-1133819120), MessageBoxButtons.OK, MessageBoxIcon.Error);
+        MessageBox.Show(message, StringResolver.Resolve(-1133819120), MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
     private static void OnThreadException(
         object sender,
-        ThreadExceptionEventArgs t)
+        ThreadExceptionEventArgs e)
     {
         try
         {
-            ShowFatal(t.Exception);
+            ShowFatal(e.Exception);
         }
         finally
         {
@@ -332,11 +329,11 @@ internal static class Program
 
     private static void OnUnhandledException(
         object sender,
-        UnhandledExceptionEventArgs oEx)
+        UnhandledExceptionEventArgs e)
     {
         try
         {
-            ShowFatal((Exception)oEx.ExceptionObject);
+            ShowFatal((Exception)e.ExceptionObject);
         }
         finally
         {
