@@ -107,7 +107,7 @@ namespace updater
             lblStatus.Update();
         }
         #endregion
-        private void UpdateForm_Load(Object sender, EventArgs e)
+        private void UpdateForm_Shown(Object sender, EventArgs e)
         {
             lblInfo.Update();
             btnUpdate.Update();
@@ -241,7 +241,7 @@ namespace updater
             // enables it again.
             btnClose.Enabled = !system;
 
-            List<DataSourceInfo> l = new List<DataSourceInfo>();
+            List<DataSourceInfo> sources = new List<DataSourceInfo>();
 
             foreach (System.Windows.Forms.ListViewItem lvi in lvSources.Items)
             {
@@ -249,36 +249,35 @@ namespace updater
                 {
                     // Passes the current revision, the name and the connection string of each
                     // out-of-date database, in that order.
-                    l.Add(new DataSourceInfo(Int32.Parse(lvi.SubItems[2].Text), lvi.SubItems[0].Text, lvi.SubItems[1].Text));
+                    sources.Add(new DataSourceInfo(Int32.Parse(lvi.SubItems[2].Text), lvi.SubItems[0].Text, lvi.SubItems[1].Text));
                 }
             }
 
-            UpdateRunner ue;
-            ue = new UpdateRunner(l, lastRev, DBUpdates);
-            ue.ExecutorError += new ErrorHandler(ExecutorExecutorError);
-            ue.UpdateProgress += new ProgressHandler(ExecutorUpdateProgress);
-            ue.SourceDone += new CompletedHandler(ExecutorSourceDone);
-            ue.Execute();
+            UpdateRunner runner = new UpdateRunner(sources, lastRev, DBUpdates);
+            runner.ExecutorError += new ErrorHandler(ExecutorError);
+            runner.UpdateProgress += new ProgressHandler(ExecutorUpdateProgress);
+            runner.SourceDone += new CompletedHandler(ExecutorSourceDone);
+            runner.Execute();
         }
 
-        private void ExecutorUpdateProgress(String name, Int32 recsUpdated, Int32 rowsEffedted)
+        private void ExecutorUpdateProgress(String name, Int32 revision, Int32 rowsAffected)
         {
             // Runner callbacks may arrive on another thread, so they are marshalled onto the UI
             // thread before touching controls.
             if (InvokeRequired)
             {
-                Invoke(new ProgressHandler(ExecutorUpdateProgress), new object[] { name, recsUpdated, rowsEffedted });
+                Invoke(new ProgressHandler(ExecutorUpdateProgress), new object[] { name, revision, rowsAffected });
                 return;
             }
 
-            PutStatus(String.Format("Executing: {0} - Recs: {1}, Effect: {2}", name, recsUpdated, rowsEffedted));
+            PutStatus(String.Format("Executing: {0} - Recs: {1}, Effect: {2}", name, revision, rowsAffected));
         }
 
-        private void ExecutorExecutorError(String name, Exception ex)
+        private void ExecutorError(String name, Exception ex)
         {
             if (InvokeRequired)
             {
-                Invoke(new ErrorHandler(ExecutorExecutorError), new object[] { name, ex });
+                Invoke(new ErrorHandler(ExecutorError), new object[] { name, ex });
                 return;
             }
 
@@ -449,7 +448,7 @@ namespace updater
             Tag = string.Empty;
             Text = "Database updater";
             FormClosing += new System.Windows.Forms.FormClosingEventHandler(UpdateForm_FormClosing);
-            Shown += new System.EventHandler(UpdateForm_Load);
+            Shown += new System.EventHandler(UpdateForm_Shown);
             ResumeLayout(false);
             PerformLayout();
         }
@@ -459,4 +458,4 @@ namespace updater
 
 public delegate void CompletedHandler();
 public delegate void ErrorHandler(string name, Exception ex);
-public delegate void ProgressHandler(string name, int recsUpdated, int rowsEffedted);
+public delegate void ProgressHandler(string name, int revision, int rowsAffected);
