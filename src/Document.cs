@@ -225,7 +225,7 @@ internal sealed class Document : MFCommon, ILogItem
         for (int i = 0; i < Parts.Count; ++i)
         {
             Parts[i].ReadValue(file, version);
-            Dump.iv(Parts[i].log());
+            Dump.Write(Parts[i].log());
         }
 
         // This block sits earlier in the file than the 5.1 block, so it is checked first. A file
@@ -233,29 +233,29 @@ internal sealed class Document : MFCommon, ILogItem
         if(version > 6.1)
         {
             Padding.ReadValue(file, version);
-            Dump.iv(Padding.log());
+            Dump.Write(Padding.log());
             Reserved = file.ReadBytes(99);
-            Dump.iv(BitConverter.ToString(Reserved));
+            Dump.Write(BitConverter.ToString(Reserved));
         }
 
         if(version > 5.1)
         {
             Tag.ReadValue(file, version);
-            Dump.iv(Tag.log());
+            Dump.Write(Tag.log());
             NameCount.ReadValue(file, version);
-            Dump.iv(NameCount.log());
+            Dump.Write(NameCount.log());
 
             // NameCount is signed, so a zero or negative count reads no names.
             for (int i = 0; i < NameCount.GetValue(); ++i)
             {
                 NameStrings.Add(new TailRecord(file, version));
-                Dump.iv("unkStrings[" + i.ToString() + "]" + NameStrings[i].GetText());
+                Dump.Write("unkStrings[" + i.ToString() + "]" + NameStrings[i].GetText());
             }
 
             Label.ReadValue(file, version);
-            Dump.iv(Label.log());
+            Dump.Write(Label.log());
             Footnote.ReadValue(file, version);
-            Dump.iv(Footnote.log());
+            Dump.Write(Footnote.log());
 
             // The 100 raw bytes come before the records. The count of five is fixed in code, not
             // stored in the file.
@@ -270,7 +270,7 @@ internal sealed class Document : MFCommon, ILogItem
         // Present in every version. It is a single byte, so there are at most 255 trailing
         // records.
         TrailerCount.ReadValue(file, version);
-        Dump.iv(TrailerCount.log());
+        Dump.Write(TrailerCount.log());
 
         for (int i = 0; i < (int)TrailerCount.GetValue(); ++i)
         {

@@ -9,11 +9,6 @@ internal static class Dump
 {
     private static readonly ILog log = LogManager.GetLogger(typeof(Dump));
 
-    public static void iv(string line)
-    {
-        Write(line);
-    }
-
     public static void Write(string line)
     {
         log.Debug(line);

@@ -15,7 +15,7 @@ internal sealed class ItemList : MFCommon, ILogItem
     public ItemList(String path, int backup) : base(path, backup) { }
     public ItemList(String path) : base(path) { }
 
-    public void ReadItems(BinaryReader file, float version, IProgressListener pbar)
+    public void ReadItems(BinaryReader file, float version, IProgressListener progress)
     {
         Count.ReadValue(file, version);
         int count = (int)Count.GetValue();
@@ -25,8 +25,8 @@ internal sealed class ItemList : MFCommon, ILogItem
         {
             // The listener is optional. When present, Report is called before each record with the
             // index and the total.
-            if (pbar != null)
-                pbar.Report(i, count);
+            if (progress != null)
+                progress.Report(i, count);
 
             Items.Add(new RecordSet(file, version));
         }

@@ -23,7 +23,7 @@ internal sealed class NameTable : Dictionary<ushort, string>
     /// <summary>
     /// The name of that id, or "" when there is none.
     /// </summary>
-    public string id(ushort key)
+    public string GetName(ushort key)
     {
         string name;
         return this.TryGetValue(key, out name) ? name : string.Empty;

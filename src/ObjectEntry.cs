@@ -184,23 +184,23 @@ internal sealed class ObjectEntry
             {
                 if (this.Kind.GetValue() == 1ul)
                 {
-                    trc += StringResolver.Resolve(-1133826623) + this.outlet.id((ushort)this.Target.GetValue());
+                    trc += StringResolver.Resolve(-1133826623) + this.outlet.GetName((ushort)this.Target.GetValue());
                 }
 
                 if (this.Kind.GetValue() == 2ul)
                 {
-                    trc += StringResolver.Resolve(-1133826623) + this.doc.id((ushort)this.Target.GetValue());
+                    trc += StringResolver.Resolve(-1133826623) + this.doc.GetName((ushort)this.Target.GetValue());
                 }
             }
 
             if (this.Headers[i] == this.Source)
             {
-                trc += StringResolver.Resolve(-1133826623) + this.doc.id((ushort)this.Source.GetValue());
+                trc += StringResolver.Resolve(-1133826623) + this.doc.GetName((ushort)this.Source.GetValue());
             }
 
             if (this.Headers[i] == this.Link)
             {
-                trc += StringResolver.Resolve(-1133826623) + this.outlet.id((ushort)this.Link.GetValue());
+                trc += StringResolver.Resolve(-1133826623) + this.outlet.GetName((ushort)this.Link.GetValue());
             }
 
             trc += System.Environment.NewLine;
@@ -227,9 +227,9 @@ internal sealed class ObjectEntry
 
         trc = trc + "\r\n" + this.Data.log() + StringResolver.Resolve(-1133819883) + this.IndexCount.ToString()
               + StringResolver.Resolve(-1133818328);
-        for (var hi = 0; hi < this.IndexCount; hi++)
+        for (var k = 0; k < this.IndexCount; k++)
         {
-            trc = trc + this.Indexes[hi].ToString() + StringResolver.Resolve(-1133826623);
+            trc = trc + this.Indexes[k].ToString() + StringResolver.Resolve(-1133826623);
         }
 
         trc += System.Environment.NewLine;

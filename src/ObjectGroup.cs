@@ -40,12 +40,12 @@ internal sealed class ObjectGroup : mia_conv.MFCommon, ILogItem
     public void ReadValue(BinaryReader binaryReader, float version)
     {
         this.Count.ReadValue(binaryReader, version);
-        var numStender = (int)this.Count.GetValue();
+        var count = (int)this.Count.GetValue();
         for (var i = 0; i < (int)this.Count.GetValue(); i++)
         {
             if (this.progress != null)
             {
-                this.progress.Report(i, numStender);
+                this.progress.Report(i, count);
             }
 
             this.Objects.Add(new ObjectEntry(binaryReader, version, this.outlet, this.doc));
