@@ -5,11 +5,11 @@ using System;
 /// </summary>
 internal sealed class ScheduleEntry
 {
-    private readonly int crd_id;
+    private readonly int id;
 
-    private int sqrs;
+    private int startSlot;
 
-    private int sqleft;
+    private int endSlot;
 
     /// <summary>
     /// Стартовое время.
@@ -26,22 +26,22 @@ internal sealed class ScheduleEntry
     /// </summary>
     private EntryKind type;
 
-    private int pCount;
+    private int priority;
 
     private bool _Modified;
 
     internal ScheduleEntry(
-        int crd_id,
-        int sqrs,
-        int sqleft,
+        int id,
+        int startSlot,
+        int endSlot,
         DateTime dtStart,
         DateTime dtEnd,
         string type,
-        int pCount)
+        int priority)
     {
-        this.crd_id = crd_id;
-        this.sqrs = sqrs;
-        this.sqleft = sqleft;
+        this.id = id;
+        this.startSlot = startSlot;
+        this.endSlot = endSlot;
         this.dtStart = dtStart;
         this.dtEnd = dtEnd;
         // Type text that matches none of the three strings leaves the enum default, which is
@@ -59,34 +59,34 @@ internal sealed class ScheduleEntry
             this.type = EntryKind.Proholost;
         }
 
-        this.pCount = pCount;
+        this.priority = priority;
     }
 
     internal int GetId()
     {
-        return this.crd_id;
+        return this.id;
     }
 
     internal int GetStartSlot()
     {
-        return this.sqrs;
+        return this.startSlot;
     }
 
     internal void SetStartSlot(int val)
     {
         this._Modified = true;
-        this.sqrs = val;
+        this.startSlot = val;
     }
 
     internal int GetEndSlot()
     {
-        return this.sqleft;
+        return this.endSlot;
     }
 
     internal void SetEndSlot(int val)
     {
         this._Modified = true;
-        this.sqleft = val;
+        this.endSlot = val;
     }
 
     internal DateTime GetBeginDate()
@@ -124,13 +124,13 @@ internal sealed class ScheduleEntry
 
     internal int GetPriority()
     {
-        return this.pCount;
+        return this.priority;
     }
 
     internal void SetPriority(int val)
     {
         this._Modified = true;
-        this.pCount = val;
+        this.priority = val;
     }
 
     /// <summary>
